@@ -37,14 +37,14 @@ namespace Prilelix.ConsoleHelper.Tests
         [Fact]
         public void GetCursorPositionStandsAfterTheLastCharacter()
         {
-            KernalHelper.COORD cursor = OnScreen(_ => ReadConsole.GetCursorPosition());
+            var cursor = OnScreen(_ => ReadConsole.GetCursorPosition());
             Assert.Equal((6, 2), (cursor.X, cursor.Y));
         }
 
         [Fact]
         public void GetConsoleInfoGivesTheBufferSize()
         {
-            KernalHelper.CONSOLE_SCREEN_BUFFER_INFO info = OnScreen(_ => ReadConsole.GetConsoleInfo());
+            var info = OnScreen(_ => ReadConsole.GetConsoleInfo());
             Assert.Equal((80, 3, 2), (info.dwSize.X, info.dwSize.Y, info.srWindow.Bottom));
         }
 
