@@ -30,21 +30,21 @@ namespace Prilelix.ConsoleHelper
 
         public static List<KernalHelper.COORD> IndexOfInConsole(string[] text)
         {
-            List<KernalHelper.COORD> sortieLine = new List<KernalHelper.COORD>();
+            List<KernalHelper.COORD> positions = new List<KernalHelper.COORD>();
             IntPtr stdOutput = KernalHelper.GetStdHandle(-11);
             KernalHelper.CONSOLE_SCREEN_BUFFER_INFO info = GetConsoleInfo(stdOutput);
             for (int i = 0; i < info.dwCursorPosition.Y; i++)
             {
                 string line = GetText(0, i, stdOutput);
-                foreach (string serch in text)
+                foreach (string search in text)
                 {
                     int searchIdx = 0;
                     while (true)
                     {
-                        int idx = line.IndexOf(serch, searchIdx);
+                        int idx = line.IndexOf(search, searchIdx);
                         if (idx == -1)
                             break;
-                        sortieLine.Add(new KernalHelper.COORD
+                        positions.Add(new KernalHelper.COORD
                         {
                             X = (short)idx,
                             Y = (short)i,
@@ -53,7 +53,7 @@ namespace Prilelix.ConsoleHelper
                     }
                 }
             }
-            return sortieLine;
+            return positions;
         }
 
         public static char GetChar(int x, int y)
